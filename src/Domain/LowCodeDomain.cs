@@ -63,18 +63,11 @@ namespace QuaviNia.XTime.LowCode.LowCode
 
 namespace QuaviNia.XTime.LowCode.LowCode.Manager
 {
-    public class LowCodesManager : DomainService
+    public class LowCodesManager(ILowCodesRepository lowCodesRepository) : DomainService
     {
-        private readonly ILowCodesRepository _lowCodesRepository;
-
-        public LowCodesManager(ILowCodesRepository lowCodesRepository)
-        {
-            _lowCodesRepository = lowCodesRepository;
-        }
-
         public Task<LowCodes> CreateAsync(Guid channelId, string name, string thumb, string synopsis, string code, string config, Status status, LowCodeType type, SystemType systemType, int sort)
         {
-            return _lowCodesRepository.InsertAsync(new LowCodes
+            return lowCodesRepository.InsertAsync(new LowCodes
             {
                 ChannelId = channelId,
                 Name = name,
@@ -91,31 +84,24 @@ namespace QuaviNia.XTime.LowCode.LowCode.Manager
 
         public async Task<LowCodes> UpdateAsync(Guid id, string name, string thumb, string synopsis, string config, Status status, int sort)
         {
-            var lowCodes = await _lowCodesRepository.GetAsync(id);
+            var lowCodes = await lowCodesRepository.GetAsync(id);
             lowCodes.Name = name;
             lowCodes.Thumb = thumb;
             lowCodes.Synopsis = synopsis;
             lowCodes.Config = config;
             lowCodes.Status = status;
             lowCodes.Sort = sort;
-            return await _lowCodesRepository.UpdateAsync(lowCodes);
+            return await lowCodesRepository.UpdateAsync(lowCodes);
         }
     }
 
-    public class LowCodeRecordsManager : DomainService
+    public class LowCodeRecordsManager(ILowCodeRecordsRepository lowCodeRecordsRepository) : DomainService
     {
-        private readonly ILowCodeRecordsRepository _lowCodeRecordsRepository;
-
-        public LowCodeRecordsManager(ILowCodeRecordsRepository lowCodeRecordsRepository)
-        {
-            _lowCodeRecordsRepository = lowCodeRecordsRepository;
-        }
-
         public async Task<LowCodeRecords> UpdateAsync(Guid id, Status status)
         {
-            var lowCodeRecords = await _lowCodeRecordsRepository.GetAsync(id);
+            var lowCodeRecords = await lowCodeRecordsRepository.GetAsync(id);
             lowCodeRecords.Status = status;
-            return await _lowCodeRecordsRepository.UpdateAsync(lowCodeRecords);
+            return await lowCodeRecordsRepository.UpdateAsync(lowCodeRecords);
         }
     }
 }

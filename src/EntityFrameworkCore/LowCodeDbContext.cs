@@ -4,28 +4,19 @@ using Volo.Abp.Domain.Repositories.EntityFrameworkCore;
 
 namespace QuaviNia.XTime.LowCode.EntityFrameworkCore
 {
-    public class LowCodeDbContext : DbContext
+    public class LowCodeDbContext(DbContextOptions<LowCodeDbContext> options) : DbContext(options)
     {
-        public LowCodeDbContext(DbContextOptions<LowCodeDbContext> options) : base(options)
-        {
-        }
-
         public DbSet<LowCodes> LowCodes { get; set; }
 
         public DbSet<LowCodeRecords> LowCodeRecords { get; set; }
     }
 
-    public class LowCodesRepository : EfCoreRepository<LowCodeDbContext, LowCodes, Guid>, ILowCodesRepository
+    public class LowCodesRepository(LowCodeDbContext dbContext) : EfCoreRepository<LowCodeDbContext, LowCodes, Guid>(dbContext), ILowCodesRepository
     {
-        public LowCodesRepository(LowCodeDbContext dbContext) : base(dbContext)
-        {
-        }
     }
 
-    public class LowCodeRecordsRepository : EfCoreRepository<LowCodeDbContext, LowCodeRecords, Guid>, ILowCodeRecordsRepository
+    public class LowCodeRecordsRepository(LowCodeDbContext dbContext)
+        : EfCoreRepository<LowCodeDbContext, LowCodeRecords, Guid>(dbContext), ILowCodeRecordsRepository
     {
-        public LowCodeRecordsRepository(LowCodeDbContext dbContext) : base(dbContext)
-        {
-        }
     }
 }
