@@ -15,7 +15,7 @@ public class LowCodeApiTests
     private const string Admin = "low-codes-admin/", RecordsAdmin = "low-code-records-admin/";
     private readonly Guid _channel = Guid.NewGuid();
     private readonly WebApplicationFactory<Program> _factory = new WebApplicationFactory<Program>()
-        .WithWebHostBuilder(b => b.UseSetting("ConnectionStrings:Default", $"Data Source={Path.GetTempPath()}{Guid.NewGuid()}.db"));
+        .WithWebHostBuilder(b => b.UseSetting("ConnectionStrings:Default", $"Data Source={Guid.NewGuid()}.db"));
 
     private Task<HttpResponseMessage> Send(string url, HttpMethod method = null, object body = null, string permissions = "")
     {
