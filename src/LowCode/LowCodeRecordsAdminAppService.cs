@@ -94,7 +94,7 @@ namespace QuaviNia.XTime.LowCode.LowCode
         public virtual async Task<ResponseData<PagedResultDto<LowCodeRecordsPageDto>>> GetPageAsync(LowCodeRecordsPageRequestDto input)
         {
             var response = new ResponseData<PagedResultDto<LowCodeRecordsPageDto>>();
-            var pagedAndSortedResultRequestDto = new PagedAndSortedResultRequestDto();
+            var pagedAndSortedResultRequestDto = new PagedAndSortedResultRequestDto { MaxResultCount = input.PageSize, SkipCount = input.GetSkipCount() };
             try
             {
                 var lowCodes = await _lowCodesRepository.GetQueryableAsync();

@@ -105,12 +105,15 @@ public class LowCodeApiTests
     }
 
     [Fact]
-    public async Task PageRecords_ByStatus()
+    public async Task PageRecords_ByStatusAndPage()
     {
         var id = await CreateConfig("Home");
         await CreateRecord(id);
+        await CreateRecord(id);
         var record = await CreateRecord(id, 2);
         Assert.Equal(record, await Read("data.items.0.id", $"low-code-records-admin/page?LowCodeId={id}&Status=2"));
+        var page = $"low-code-records-admin/page?LowCodeId={id}&PageIndex=2&PageSize=2";
+        Assert.Equal("3 1", await Read("data.totalCount", page) + " " + JsonSerializer.Deserialize<JsonElement[]>(await Read("data.items", page)).Length);
     }
 
     [Fact]
