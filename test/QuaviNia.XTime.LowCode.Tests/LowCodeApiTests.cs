@@ -85,9 +85,8 @@ public class LowCodeApiTests
         await CreateConfig("Gamma", sort: 2);
         async Task<string> Names(string filter)
         {
-            var url = $"low-codes-admin/page?ChannelId={_channel}{filter}";
-            var items = JsonSerializer.Deserialize<JsonElement[]>(await Read("data.items", url));
-            return await Read("data.totalCount", url) + ":" + string.Join(",", items.Select(i => i.GetProperty("name")));
+            var data = JsonSerializer.Deserialize<JsonElement>(await Read("data", $"low-codes-admin/page?ChannelId={_channel}{filter}"));
+            return data.GetProperty("totalCount") + ":" + string.Join(",", data.GetProperty("items").EnumerateArray().Select(i => i.GetProperty("name")));
         }
         Assert.Equal("3:Beta,Gamma,Alpha", await Names(""));
         Assert.Equal("1:Beta", await Names("&Status=2"));
@@ -112,8 +111,8 @@ public class LowCodeApiTests
         await CreateRecord(id);
         var record = await CreateRecord(id, 2);
         Assert.Equal(record, await Read("data.items.0.id", $"low-code-records-admin/page?LowCodeId={id}&Status=2"));
-        var page = $"low-code-records-admin/page?LowCodeId={id}&PageIndex=2&PageSize=2";
-        Assert.Equal("3 1", await Read("data.totalCount", page) + " " + JsonSerializer.Deserialize<JsonElement[]>(await Read("data.items", page)).Length);
+        var page = JsonSerializer.Deserialize<JsonElement>(await Read("data", $"low-code-records-admin/page?LowCodeId={id}&PageIndex=2&PageSize=2"));
+        Assert.Equal("3 1", page.GetProperty("totalCount") + " " + page.GetProperty("items").GetArrayLength());
     }
 
     [Fact]
