@@ -138,9 +138,9 @@ namespace QuaviNia.XTime.LowCode.LowCode
             var response = new ResponseData<LowCodeRecordsUpdateResponseDto>();
             try
             {
-                var lowCodes = await _lowCodeRecordsManager.UpdateAsync(id,input.Status);
+                var lowCodeRecords = await _lowCodeRecordsManager.UpdateAsync(id,input.Status);
 
-                response.Data = ObjectMapper.Map<LowCodeRecords, LowCodeRecordsUpdateResponseDto>(lowCodes);
+                response.Data = ObjectMapper.Map<LowCodeRecords, LowCodeRecordsUpdateResponseDto>(lowCodeRecords);
                 response.Status = Enum.ResponseStatus.Ok;
             }
             catch (Exception ex)
