@@ -58,7 +58,7 @@ namespace QuaviNia.XTime.LowCode.LowCode
                     response.Status = ResponseStatus.Error_LowCodesAdminAppService_GetAsync_NotData;
                     return response;
                 }
-                response.Data = ObjectMapper.Map<LowCodes, LowCodesDto>(model.FirstOrDefault()!);
+                response.Data = ObjectMapper.Map<LowCodes, LowCodesDto>(model.FirstOrDefault());
                 response.Status = ResponseStatus.Success;
             }
             catch (Exception ex)
@@ -147,7 +147,7 @@ namespace QuaviNia.XTime.LowCode.LowCode
             var response = new ResponseData<PagedResultDto<LowCodesPageDto>>();
             try
             {
-                var peqInput = new PagedAndSortedResultRequestDto
+                var pagedAndSortedResultRequestDto = new PagedAndSortedResultRequestDto
                 {
                     MaxResultCount = input.PageSize,
                     SkipCount = input.GetSkipCount()
@@ -171,7 +171,7 @@ namespace QuaviNia.XTime.LowCode.LowCode
                     .OrderByDescending(x => x.Sort);
 
                 var count = total.Count();
-                var currents = total.PageBy(peqInput).ToList();
+                var currents = total.PageBy(pagedAndSortedResultRequestDto).ToList();
                 var listDto = ObjectMapper.Map<List<LowCodes>, List<LowCodesPageDto>>(currents);
 
                 response.Data = new PagedResultDto<LowCodesPageDto>(count, listDto);
