@@ -6,6 +6,7 @@ using System.Text.Encodings.Web;
 using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.ActionConstraints;
 using Microsoft.AspNetCore.Mvc.ApplicationModels;
@@ -71,7 +72,7 @@ namespace Volo.Abp.AspNetCore
         {
             context.Result = context.Exception switch
             {
-                UnauthorizedAccessException => new StatusCodeResult(403),
+                UnauthorizedAccessException => new StatusCodeResult(StatusCodes.Status403Forbidden),
                 KeyNotFoundException => new NotFoundResult(),
                 _ => null
             };
